@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace AdMobWrapper
+{
+    public class AdMobPreload : MonoBehaviour
+    {
+        void Awake()
+        {
+            AdMobWrapperClass.LoadDataFromFile();
+        }
+    }
+}

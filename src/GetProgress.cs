@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class GetProgress : MonoBehaviour {
+
+    int Before;
+    int Now;
+
+
+
+    void Start()
+    {
+        // Runs once, on the first launch without OpenedLevel, and copies it into OpenLevel.
+        if(!PlayerPrefs.HasKey("OpenedLevel"))
+        {
+            
+            if (!PlayerPrefs.HasKey("OpenLevel"))
+                PlayerPrefs.SetInt("OpenedLevel",0);
+            Before = PlayerPrefs.GetInt("OpenedLevel");
+            PlayerPrefs.SetInt("OpenLevel", Before);
+        }
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
