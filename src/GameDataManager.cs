@@ -293,16 +293,14 @@ public static class GameDataManager
     public static void SaveUserProgress()
     {
         UserProgress currentProgress = CreatUserProgressObject();
-        // The upload reads current PlayerPrefs; the hash is rebuilt in the callback from
-        // PlayerPrefs at that moment, so changes made in between are hashed but not uploaded.
-        Data.Instance.UploadProgress(currentProgress, key, SaveUserProgressCallback);
+        // The hash is taken in the callback from the progress that was uploaded.
+        Data.Instance.UploadProgress(currentProgress, key, error => SaveUserProgressCallback(error, currentProgress));
     }
 
-    private static void SaveUserProgressCallback(LoadingError error)
+    private static void SaveUserProgressCallback(LoadingError error, UserProgress currentProgress)
     {
         if (error == LoadingError.noError)
         {
-            UserProgress currentProgress = CreatUserProgressObject();
             string progressHash = Data.Instance.GetProgressHash(currentProgress);
             SetUserProgressHash(FacebookId, progressHash);
         }
@@ -409,14 +407,13 @@ public static class GameDataManager
     public static void SaveUserSave()
     {
         UserSave currrentSave = CreateUserSaveObject();
-        Data.Instance.UploadSave(currrentSave, key, SaveUserSaveCallback);
+        Data.Instance.UploadSave(currrentSave, key, error => SaveUserSaveCallback(error, currrentSave));
     }
 
-    private static void SaveUserSaveCallback(LoadingError error)
+    private static void SaveUserSaveCallback(LoadingError error, UserSave currentSave)
     {
         if (error == LoadingError.noError)
         {
-            UserSave currentSave = CreateUserSaveObject();
             string saveHash = Data.Instance.GetSaveHash(currentSave);
             SetUserSaveHash(FacebookId, saveHash);
         }

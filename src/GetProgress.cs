@@ -15,6 +15,8 @@ public class GetProgress : MonoBehaviour {
             
             if (!PlayerPrefs.HasKey("OpenLevel"))
                 PlayerPrefs.SetInt("OpenedLevel",0);
+            else
+                PlayerPrefs.SetInt("OpenedLevel", PlayerPrefs.GetInt("OpenLevel"));
             Before = PlayerPrefs.GetInt("OpenedLevel");
             PlayerPrefs.SetInt("OpenLevel", Before);
         }

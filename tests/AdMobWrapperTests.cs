@@ -129,9 +129,11 @@ namespace Tests
             var output = Scene.Output(() => Scene.Start(Scene.Live("interstitial-0", "")));
             AdMobInterstitial.onAdFailedToLoad -= failed;
             Assert.Equal(1, failures);
-            Assert.Contains("InterstitialAd interstitial-0: Destroy", output);
-            Assert.Contains("InterstitialAd : Destroy", output);
-            Assert.DoesNotContain(AdMobInterstitial.InterstitialAds, ad => ad.IsLoaded());
+            Assert.DoesNotContain("Destroy", output);
+            Assert.Equal(new[] { true }, Enables(ShowFrequency.Always, AdMobInterstitialEnum.Interstitial0, 0, 1));
+            // The failed slot loads again when it is next asked to show, e.g. once the network is back.
+            AdMobWrapperClass.adMobData.AndroidInterstitialId[1] = "interstitial-1";
+            Assert.Equal(new[] { false, true }, Enables(ShowFrequency.Always, AdMobInterstitialEnum.Interstitial1, 0, 2));
         }
 
         /// <summary>

@@ -22,6 +22,13 @@ namespace Tests
             progress.SendMessage("Start");
             Assert.Equal(7, PlayerPrefs.GetInt("OpenedLevel"));
             Assert.Equal(5, PlayerPrefs.GetInt("OpenLevel"));
+
+            // A level saved before OpenedLevel existed is kept.
+            PlayerPrefs.DeleteKey("OpenedLevel");
+            PlayerPrefs.SetInt("OpenLevel", 4);
+            progress.SendMessage("Start");
+            Assert.Equal(4, PlayerPrefs.GetInt("OpenedLevel"));
+            Assert.Equal(4, PlayerPrefs.GetInt("OpenLevel"));
         }
 
         [Theory]

@@ -82,10 +82,11 @@ namespace AdMobWrapper
             if (InterstitialAds[(int) interstitialNumber].IsLoaded())
             {
                 InterstitialAds[(int) interstitialNumber].Show();
-                // Each ad object is shown only once, so a new one is loaded into the slot straight
-                // after showing.
-                PrecacheInterstitialById((int) interstitialNumber);
             }
+            else
+                // A slot whose ad is not loaded, e.g. after a failed load, loads a new one for its
+                // next turn.
+                PrecacheInterstitialById((int) interstitialNumber);
         }
 
         public static void ShowById(int Id)
@@ -93,8 +94,9 @@ namespace AdMobWrapper
             if (AdMobWrapperClass.adMobData.Enabled && InterstitialAds[Id].IsLoaded())
             {
                 InterstitialAds[Id].Show();
-                PrecacheInterstitialById(Id);
             }
+            else if (AdMobWrapperClass.adMobData.Enabled)
+                PrecacheInterstitialById(Id);
         }
 
         private void IncrementShowCount()
@@ -181,16 +183,12 @@ namespace AdMobWrapper
         {
             Debugger.Log("[Eng] Interstitial Ad is leaving application");
             onAdLeavingApplication?.Invoke();
-            // Any single interstitial leaving the app or failing to load detaches and destroys
-            // every slot's ad.
-            UnsubscribeToEvents();
         }
 
         private static void AdMobInterstitial_OnAdFailedToLoad(object sender, AdFailedToLoadEventArgs e)
         {
             Debugger.Log("[Eng] Interstitial Ad is failed to load");
             onAdFailedToLoad?.Invoke();
-            UnsubscribeToEvents();
         }
 
         private static void AdMobInterstitial_OnAdOpening(object sender, System.EventArgs e)
@@ -209,6 +207,9 @@ namespace AdMobWrapper
         {
             Debugger.Log("[Eng] Interstitial Ad is closed");
             onAdClosed?.Invoke();
+            // Each ad object is shown only once, so a new one is loaded into its slot once it
+            // closes.
+            PrecacheInterstitialById(System.Array.IndexOf(InterstitialAds, sender));
         }
 
         public delegate void OnAdClosed();

@@ -62,6 +62,11 @@ namespace UnityEngine
         {
             return ints.ContainsKey(key);
         }
+
+        public static void DeleteKey(string key)
+        {
+            ints.Remove(key);
+        }
     }
 
     public enum SystemLanguage
