@@ -31,8 +31,7 @@ namespace AdMobWrapper
             BinaryFormatter bf = new BinaryFormatter();
             MemoryStream ms = new MemoryStream();
             bf.Serialize(ms, data);
-            byte[] bytes = ms.ToArray();
-            return bytes;
+            return ms.ToArray();
         }
 
         public static AdMobData BytesToSettings(byte[] data)
@@ -42,8 +41,7 @@ namespace AdMobWrapper
             ms.Write(data, 0, data.Length);
             ms.Position = 0;
             // The cast needs the blob to have been written from this same AdMobData type.
-            var o = (AdMobData) bf.Deserialize(ms);
-            return o;
+            return (AdMobData) bf.Deserialize(ms);
         }
     }
 }
